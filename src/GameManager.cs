@@ -51,7 +51,7 @@ public class GameManager : MonoBehaviour
         if (LevelData.Instance != null) levelConfig = LevelData.Instance.CurrentLevelConfig();
         else
         {
-            // This fallback's MinScore is 4 × 3 × 2 × 200 × 0.5 = 4800.
+            // This fallback's MinScore is 4 × 3 × 2 × 200 × 0.5 = 2400.
             levelConfig = new LevelConfig();
             levelConfig.dots = 3;
             levelConfig.slices = 2;
@@ -225,6 +225,7 @@ public class GameManager : MonoBehaviour
         // Restart leaves the state at Intro, so touches do nothing until IntroDone runs again.
         // afterScore is reset later, by ToScore.
         currentState = GameState.Intro;
+        toFinal = false;
         spawner.Clear();
         Walls.Instance.Restart();
         slices = levelConfig.slices;

@@ -64,6 +64,7 @@ public class Walls : MonoBehaviour {
 		}
 		currentType = Random.Range(0, differentTypes);
 		intro = true;
+		expand = false;
 		progress = 1f;
 	}
 
