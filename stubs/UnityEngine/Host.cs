@@ -132,7 +132,7 @@ namespace UnityEngine
                         if (value is Object reference && copies.ContainsKey(reference)) field.SetValue(made, copies[reference]);
                         if (value is UI.Button.ButtonClickedEvent onClick) field.SetValue(made, onClick.Copy(copies));
                     }
-            foreach (Component made in copies.Values.OfType<Component>().ToList())
+            foreach (Component made in copies.Values.OfType<Component>())
                 Send(made, "Awake");
             return copies[original];
         }

@@ -4,7 +4,7 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    public enum RigidbodyConstraints2D { None, FreezePosition = 3 }
+    public enum RigidbodyConstraints2D { FreezePosition = 3 }
 
     public class Rigidbody2D : Component
     {
