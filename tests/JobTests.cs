@@ -90,15 +90,16 @@ public class JobTests
         Run("wait 1.2", "click LV 01", "wait 0.5", "press 400 300");
         Assert.Equal(1, Time.timeScale);
         Assert.Equal(0, Count("dotPrefab"));
-        Assert.All(Host.Live(true).Where(o => o.name == "wall"), wall => Assert.InRange(Colour(wall.transform).a, 0, 0.9f));
+        GameObject[] walls = Host.Live(true).Where(o => o.name == "wall").ToArray();
+        Assert.All(walls, wall => Assert.InRange(Colour(wall.transform).a, 0, 0.9f));
         string started = Run("release", "wait 1.6");
         Assert.Contains("sliceText: SLICES: 2", started);
         Assert.Contains("scoreText: TOTAL:\\n0", started);
         Assert.Equal(3, Count("dotPrefab"));
         Assert.Equal(4, Figure.Figures.Count);
         Assert.Equal(6, Count("wall"));
-        Assert.All(Host.Live(true).Where(o => o.name == "wall"), wall => Assert.Equal(1, Colour(wall.transform).a));
-        Assert.All(Host.Live(true).Where(o => o.name == "wall"), wall => Assert.Equal(4.9f, ((Vector2)wall.transform.position).magnitude, 3));
+        Assert.All(walls, wall => Assert.Equal(1, Colour(wall.transform).a));
+        Assert.All(walls, wall => Assert.Equal(4.9f, ((Vector2)wall.transform.position).magnitude, 3));
         Run("press 400 300");
         Assert.Equal(0.1f, Time.timeScale);
     }
@@ -176,7 +177,7 @@ public class JobTests
         SliceLine();
         Mesh mesh = Slicer.Instance.GetComponent<MeshFilter>().mesh;
         int cuts = Figure.Figures.Sum(figure => figure.transform.childCount);
-        int super = Host.Live(true).Count(o => o.name == "superBrush");
+        int super = Count("superBrush");
         Assert.Equal(4 * cuts, mesh.vertices.Length);
         Assert.Equal(4 * super, mesh.colors.Count(c => c.r == 1 && c.b == 0));
         Assert.Equal(4 * (cuts - super), mesh.colors.Count(c => c.r == 0 && c.b == 1));

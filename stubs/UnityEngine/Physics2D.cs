@@ -151,7 +151,7 @@ namespace UnityEngine
         public static RaycastHit2D[] LinecastAll(Vector2 start, Vector2 end, int layerMask)
         {
             List<(float, RaycastHit2D)> hits = new List<(float, RaycastHit2D)>();
-            foreach (Collider2D collider in Colliders().Where(c => (layerMask & 1 << c.gameObject.layer) != 0))
+            foreach (Collider2D collider in Found<Collider2D>(Host.Live(true)).Where(c => (layerMask & 1 << c.gameObject.layer) != 0))
                 if (collider.Crosses(start, end - start, out float enter, out float exit) && exit >= 0 && enter <= 1)
                 {
                     enter = System.Math.Max(enter, 0);
@@ -160,9 +160,9 @@ namespace UnityEngine
             return hits.OrderBy(hit => hit.Item1).Select(hit => hit.Item2).ToArray();
         }
 
-        static List<Collider2D> Colliders()
+        static List<T> Found<T>(List<GameObject> objects)
         {
-            return Host.Live(true).Select(o => o.GetComponent<Collider2D>()).Where(c => c != null).ToList();
+            return objects.Select(o => o.GetComponent<T>()).Where(c => c != null).ToList();
         }
 
         /// <summary>
@@ -171,9 +171,9 @@ namespace UnityEngine
         /// </summary>
         internal static void Step(float deltaTime)
         {
-            List<Collider2D> colliders = Colliders();
-            List<BoxCollider2D> walls = colliders.OfType<BoxCollider2D>().Where(c => c.GetComponent<Rigidbody2D>() == null).ToList();
-            foreach (Rigidbody2D body in Host.Live(true).Select(o => o.GetComponent<Rigidbody2D>()).Where(b => b != null))
+            List<GameObject> live = Host.Live(true);
+            List<BoxCollider2D> walls = Found<BoxCollider2D>(live).Where(c => c.GetComponent<Rigidbody2D>() == null).ToList();
+            foreach (Rigidbody2D body in Found<Rigidbody2D>(live))
             {
                 Transform transform = body.transform;
                 if (body.constraints != RigidbodyConstraints2D.FreezePosition)
