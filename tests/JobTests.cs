@@ -47,7 +47,8 @@ public class JobTests
     {
         Assert.NotNull(InputManager.Instance);
         Level(1);
-        Run("press 400 300", "move 700 300", "move 700 300", "release", "wait 1.5", "press 400 300", "move 400 600");
+        SliceLine();
+        Run("wait 1.5", "press 400 300", "move 400 600");
         Assert.Contains("SLICES: 0", Run("move 400 600"));
         Figure.Figures[1].damage = total - Figure.Figures[0].damage;
         Figure.Figures.Skip(2).ToList().ForEach(figure => figure.damage = 0);
