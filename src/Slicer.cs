@@ -54,7 +54,7 @@ public class Slicer : MonoBehaviour {
         cuts.Clear();
         int score = 0;
         for (int i = 0; i < dots; i++) {
-            Vector2 diff = ((Vector2)(-((Vector3)point - Dot.Dots[i].transform.position))).normalized * 2f;
+            Vector2 diff = ((Vector2)Dot.Dots[i].transform.position - point).normalized * 2f;
             score += SliceScore(i, diff);
         }
         GameManager.Instance.AddScore(score);
@@ -66,7 +66,7 @@ public class Slicer : MonoBehaviour {
         cuts.Clear();
         int score = 0;
         for (int i = 0; i < dots; i++) {
-            Vector2 diff = ((Vector2)((Vector3)point - Dot.Dots[i].transform.position)).normalized * 2f;
+            Vector2 diff = (point - (Vector2)Dot.Dots[i].transform.position).normalized * 2f;
             score += SliceScore(i, diff);
         }
         GameManager.Instance.AddScore(score);
@@ -78,16 +78,16 @@ public class Slicer : MonoBehaviour {
         if (Dot.Dots[dotIndex].IsFresh()) {
             cutPoints = 200;
         }
-        Vector2 vel = Dot.Dots[dotIndex].transform.position;
-        RaycastHit2D[] board = Physics2D.LinecastAll(vel - diff * 1f, vel + diff * 2f, figureMask);
-        RaycastHit2D[] board2 = Physics2D.LinecastAll(vel + diff * 2f, vel - diff * 1f, figureMask);
-        for (int hitCountFigure = 0; hitCountFigure < board.Length; hitCountFigure++) {
+        Vector2 dotPosition = Dot.Dots[dotIndex].transform.position;
+        RaycastHit2D[] hits = Physics2D.LinecastAll(dotPosition - diff * 1f, dotPosition + diff * 2f, figureMask);
+        RaycastHit2D[] backHits = Physics2D.LinecastAll(dotPosition + diff * 2f, dotPosition - diff * 1f, figureMask);
+        for (int i = 0; i < hits.Length; i++) {
             var cut = new Cut();
-            cut.trans = board[hitCountFigure].transform;
-            cut.pointR = board[hitCountFigure].point;
-            for (int hitCountMask = 0; hitCountMask < board2.Length; hitCountMask++) {
-                if (board[hitCountFigure].transform == board2[hitCountMask].transform) {
-                    cut.pointL = board2[hitCountMask].point;
+            cut.trans = hits[i].transform;
+            cut.pointR = hits[i].point;
+            for (int j = 0; j < backHits.Length; j++) {
+                if (hits[i].transform == backHits[j].transform) {
+                    cut.pointL = backHits[j].point;
                     cut.super = false;
                     int calcScore = Mathf.FloorToInt((cut.pointR - cut.pointL).magnitude * cutPoints);
                     //Check if super cut
@@ -118,27 +118,27 @@ public class Slicer : MonoBehaviour {
         colors.Clear();
         triangles.Clear();
         var mesh = new Mesh();
-        Vector2 tanov;
+        Vector2 tangent;
         for (int d = 0; d < cuts.Count; d++) {
-            tanov = cuts[d].Tangent() * 0.1f * strength;
+            tangent = cuts[d].Tangent() * 0.1f * strength;
             if (cuts[d].super) {
                 colors.Add(Color.red);
                 colors.Add(Color.red);
                 colors.Add(Color.red);
                 colors.Add(Color.red);
-                vertices.Add((Vector3)(cuts[d].pointL + tanov) - new Vector3(0, 0, 1));
-                vertices.Add((Vector3)(cuts[d].pointR + tanov) - new Vector3(0, 0, 1));
-                vertices.Add((Vector3)(cuts[d].pointR - tanov) - new Vector3(0, 0, 1));
-                vertices.Add((Vector3)(cuts[d].pointL - tanov) - new Vector3(0, 0, 1));
+                vertices.Add((Vector3)(cuts[d].pointL + tangent) - new Vector3(0, 0, 1));
+                vertices.Add((Vector3)(cuts[d].pointR + tangent) - new Vector3(0, 0, 1));
+                vertices.Add((Vector3)(cuts[d].pointR - tangent) - new Vector3(0, 0, 1));
+                vertices.Add((Vector3)(cuts[d].pointL - tangent) - new Vector3(0, 0, 1));
             } else {
                 colors.Add(Color.blue);
                 colors.Add(Color.blue);
                 colors.Add(Color.blue);
                 colors.Add(Color.blue);
-                vertices.Add(cuts[d].pointL + tanov);
-                vertices.Add(cuts[d].pointR + tanov);
-                vertices.Add(cuts[d].pointR - tanov);
-                vertices.Add(cuts[d].pointL - tanov);
+                vertices.Add(cuts[d].pointL + tangent);
+                vertices.Add(cuts[d].pointR + tangent);
+                vertices.Add(cuts[d].pointR - tangent);
+                vertices.Add(cuts[d].pointL - tangent);
             }
             triangles.Add(d * 4);
             triangles.Add(d * 4 + 1);
