@@ -37,7 +37,7 @@ public class Figure : MonoBehaviour
         // The brush is rotated to the angle from pointR to pointL in degrees, centred on the cut's
         // midpoint, and scaled in x to half the cut's length.
         float rot = Mathf.Atan2(cut.pointL.y - cut.pointR.y, cut.pointL.x - cut.pointR.x) / Mathf.PI * 180;
-        Transform brush = (Transform)Instantiate((Object)(super ? GameManager.Instance.spawner.superBrush : GameManager.Instance.spawner.brush), (Vector3)(cut.pointL + cut.pointR) * 0.5f, Quaternion.Euler(0, 0, rot));
+        Transform brush = Instantiate(super ? GameManager.Instance.spawner.superBrush : GameManager.Instance.spawner.brush, (cut.pointL + cut.pointR) * 0.5f, Quaternion.Euler(0, 0, rot));
 
         brush.localScale = new Vector3((cut.pointL - cut.pointR).magnitude * 0.5f, 0.2f, 1);
         brush.parent = transform;

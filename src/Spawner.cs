@@ -18,7 +18,7 @@ public class Spawner : MonoBehaviour {
     public void SpawnDots (int ammount) {
 		for (int i = 0; i < ammount; i++) {
 			//Instantiate circle
-			Transform d = (Transform)Instantiate(dotPrefab);
+			Transform d = Instantiate(dotPrefab);
 			//Set velocity
             d.GetComponent<Rigidbody2D> ().velocity = Random.insideUnitCircle * 8;
             d.SetParent(transform);
@@ -29,7 +29,7 @@ public class Spawner : MonoBehaviour {
 		for (int i = 0; i < ammount; i++) {
 			// The integer Random.Range excludes its maximum, so one of the first four figure
 			// prefabs is picked.
-			Transform d = (Transform)Instantiate(figurePrefabs[Random.Range(0,4)]);
+			Transform d = Instantiate(figurePrefabs[Random.Range(0,4)]);
 
             // Each figure gets a z of 0.02 times its index, which stacks figures at distinct
             // depths.
@@ -51,9 +51,9 @@ public class Spawner : MonoBehaviour {
 	//Spawn dots at the bottom of the screen for the game win effect
 	public void SpawnFinalDots (int number) {
 		for (int i = 0; i < number; i++) {
-			Transform d = (Transform)Instantiate(finalDotPrefab);
+			Transform d = Instantiate(finalDotPrefab);
 			Vector3 p = Random.insideUnitCircle;
-			d.transform.position = p * 2f;
+			d.position = p * 2f;
 			// The velocity points away from the centre and scales with the start offset, which is
 			// at most 2 units, for a speed of up to 10, plus a random jitter of up to 2.
 			d.GetComponent<Rigidbody2D> ().velocity = p * 10f + (Vector3) Random.insideUnitCircle * 2f;

@@ -39,9 +39,9 @@ public class Walls : MonoBehaviour {
 		//Create 6 walls
 		for (int i = 0; i < 6; i++) {
 			//Get the side of hexagon where the wall should be placed
-			float w = (float)i * Mathf.PI / 3f;
+			float w = i * Mathf.PI / 3f;
 			//Instantiate wall
-			Transform wl = (Transform)Instantiate (wall);
+			Transform wl = Instantiate (wall);
 			wl.SetParent(transform);
 			//Position it far away from the hexagon
 			Vector3 p = new Vector3 (Mathf.Sin (w), Mathf.Cos (w), 0f);
@@ -58,7 +58,7 @@ public class Walls : MonoBehaviour {
 	public void Restart () {
 		transform.localScale = Vector3.one;
 		for (int i = 0; i < 6; i++) {
-			float w = (float)i* 3.14159f / 3f;
+			float w = i * 3.14159f / 3f;
 			walls [i].rotation = Quaternion.Euler (new Vector3 (0, 0, -w / 3.14159f * 180f));
 			walls [i].localScale = Vector3.one;
 		}
@@ -92,7 +92,7 @@ public class Walls : MonoBehaviour {
 			// This still runs on the frame the intro ends, with progress at 0, which snaps the
 			// walls into their final places.
 			for (int i = 0; i < 6; i++) {
-				float w = (float)i* 3.14159f / 3f;
+				float w = i * 3.14159f / 3f;
 				//Calculate position & position of walls
 				Vector3 p = new Vector3 (Mathf.Sin (w), Mathf.Cos (w), 0f);
 				// d runs along the side, and intro 0 uses it to slide each wall in sideways.
