@@ -58,8 +58,8 @@ public class Walls : MonoBehaviour {
 	public void Restart () {
 		transform.localScale = Vector3.one;
 		for (int i = 0; i < 6; i++) {
-			float w = i * 3.14159f / 3f;
-			walls [i].rotation = Quaternion.Euler (new Vector3 (0, 0, -w / 3.14159f * 180f));
+			float w = i * Mathf.PI / 3f;
+			walls [i].rotation = Quaternion.Euler (new Vector3 (0, 0, -w / Mathf.PI * 180f));
 			walls [i].localScale = Vector3.one;
 		}
 		currentType = Random.Range(0, differentTypes);
@@ -92,7 +92,7 @@ public class Walls : MonoBehaviour {
 			// This still runs on the frame the intro ends, with progress at 0, which snaps the
 			// walls into their final places.
 			for (int i = 0; i < 6; i++) {
-				float w = i * 3.14159f / 3f;
+				float w = i * Mathf.PI / 3f;
 				//Calculate position & position of walls
 				Vector3 p = new Vector3 (Mathf.Sin (w), Mathf.Cos (w), 0f);
 				// d runs along the side, and intro 0 uses it to slide each wall in sideways.
@@ -110,7 +110,7 @@ public class Walls : MonoBehaviour {
 					//intro 2: zoom in & rotation towards inside
 					walls [i].position = p * Mathf.Lerp(3f, 4.9f, 1f - progress);
 					// The extra rotation starts at 90 degrees and unwinds to 0 as progress falls.
-					walls [i].rotation = Quaternion.Euler (new Vector3 (0, 0, (progress*0.5f - w / 3.14159f) * 180f));
+					walls [i].rotation = Quaternion.Euler (new Vector3 (0, 0, (progress*0.5f - w / Mathf.PI) * 180f));
 					break;
 				case 2:
 					//intro 3: wipe from center
