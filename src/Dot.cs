@@ -50,14 +50,12 @@ public class Dot : MonoBehaviour
         Vector2 diff = point - (Vector2)transform.position;
         // Normalizing gives a preview of fixed length 2 pointing at the pointer. If the dot sits
         // exactly on the point, the vector is zero and the preview collapses.
-        Vector2 lineAmp = diff.normalized * 2f;
-        CutLine(lineAmp);
+        CutLine(diff.normalized * 2f);
     }
     public void CutPush(Vector2 point)
     {
         Vector2 diff = (Vector2)transform.position - point;
-        Vector2 lineAmp = diff.normalized * 2f;
-        CutLine(lineAmp);
+        CutLine(diff.normalized * 2f);
     }
     public void CutEnd()
     {
@@ -82,8 +80,8 @@ public class Dot : MonoBehaviour
             // The integer Random.Range(-1, 1) returns -1 or 0, so the velocity either stays as it
             // is or has half its perpendicular subtracted, turning it about 26.6°. Renormalizing
             // keeps the original speed.
-            Vector2 rotatedVelocityToNormal = currentVel + Random.Range(-1, 1) * smallRotatedPerp;
-            GetComponent<Rigidbody2D>().velocity = rotatedVelocityToNormal.normalized * currentVel.magnitude;
+            Vector2 rotatedVelocity = currentVel + Random.Range(-1, 1) * smallRotatedPerp;
+            GetComponent<Rigidbody2D>().velocity = rotatedVelocity.normalized * currentVel.magnitude;
 
             fresh = true;
             GetComponent<SpriteRenderer>().color = Color.white;

@@ -54,7 +54,7 @@ public class LevelButton : MonoBehaviour
             GetComponentInChildren<Text>().color = new Color(0, 0, 0, 1f - progress * 0.5f);
             // The scale is 1 - (p²/2 - p)/4, giving about 0.34 at p = 3.5, 1.125 at p = 1 and 1 at
             // p = 0. The text alpha stays at or below zero until p drops below 2.
-            transform.localScale = Vector3.one * (1 - (progress * progress * 0.5f - progress) * 0.25f - 0);
+            transform.localScale = Vector3.one * (1 - (progress * progress * 0.5f - progress) * 0.25f);
         }
     }
     public void LoadLevel()

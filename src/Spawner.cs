@@ -15,8 +15,8 @@ public class Spawner : MonoBehaviour {
     public Transform superBrush;
 
     //Spawn a number of circles at random position
-    public void SpawnDots (int ammount) {
-		for (int i = 0; i < ammount; i++) {
+    public void SpawnDots (int amount) {
+		for (int i = 0; i < amount; i++) {
 			//Instantiate circle
 			Transform d = Instantiate(dotPrefab);
 			//Set velocity
@@ -25,8 +25,8 @@ public class Spawner : MonoBehaviour {
 		}
 	}
 
-	public void SpawnFigures(int ammount){
-		for (int i = 0; i < ammount; i++) {
+	public void SpawnFigures(int amount){
+		for (int i = 0; i < amount; i++) {
 			// The integer Random.Range excludes its maximum, so one of the first four figure
 			// prefabs is picked.
 			Transform d = Instantiate(figurePrefabs[Random.Range(0,4)]);
