@@ -54,10 +54,11 @@ namespace UnityEngine
         {
             Vector2 offset = from - centre;
             float a = Dot(along, along), b = Dot(offset, along), c = Dot(offset, offset) - worldRadius * worldRadius;
-            float root = (float)System.Math.Sqrt(System.Math.Max(b * b - a * c, 0));
+            float discriminant = b * b - a * c;
+            float root = (float)System.Math.Sqrt(System.Math.Max(discriminant, 0));
             enter = (-b - root) / a;
             exit = (-b + root) / a;
-            return b * b - a * c >= 0;
+            return discriminant >= 0;
         }
     }
 
