@@ -39,6 +39,16 @@ public class JobTests
     }
 
     /// <summary>
+    /// Plays level 1 up to the frame that fires its second and last slice, still held.
+    /// </summary>
+    static string PlayBothSlices()
+    {
+        Level(1);
+        SliceLine();
+        return Run("wait 1.5", "press 400 300", "move 400 600", "move 400 600");
+    }
+
+    /// <summary>
     /// Plays both slices of level 1, then sets the damage still to be tallied so that the tally
     /// comes to total. The kept InputManager comes first in the frame, so GameManager counts the
     /// least damaged figure in the frame that fires the last slice.
@@ -46,10 +56,7 @@ public class JobTests
     static void FinishWith(int total)
     {
         Assert.NotNull(InputManager.Instance);
-        Level(1);
-        SliceLine();
-        Run("wait 1.5", "press 400 300", "move 400 600");
-        Assert.Contains("SLICES: 0", Run("move 400 600"));
+        Assert.Contains("SLICES: 0", PlayBothSlices());
         Figure.Figures[1].damage = total - Figure.Figures[0].damage;
         Figure.Figures.Skip(2).ToList().ForEach(figure => figure.damage = 0);
         Run("release", "wait 1");
@@ -203,10 +210,7 @@ public class JobTests
     [Fact]
     public void ScoringTalliesLeastDamageFirstThenPassBringsFinalDots()
     {
-        Level(1);
-        SliceLine();
-        Run("wait 1.5", "press 400 300", "move 400 600");
-        string tally = Run("move 400 600", "release");
+        string tally = PlayBothSlices() + Run("release");
         for (int i = 0; i < 60; i++) tally += Run("wait 0.0167");
         int[] scores = tally.Split('\n').Where(l => l.StartsWith("oneScore: +")).Select(l => int.Parse(l.Substring(11))).ToArray();
         Assert.Equal(scores.OrderBy(s => s), scores);
